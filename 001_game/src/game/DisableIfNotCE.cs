@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace game {
+public class DisableIfNotCE : MonoBehaviour {
+
+    private void Awake() {
+        if(!GameController.isCollectorMode) gameObject.SetActive(false);
+    }
+
+}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace game
+{
+    public class EnumFlagsAttribute : PropertyAttribute
+    {
+        public EnumFlagsAttribute()
+        {
+        }
+    }
+}
