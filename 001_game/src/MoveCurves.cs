@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
+namespace game {
 public class MoveCurves :  MonoBehaviour {
 
     public static IEnumerator Parabola(Transform obj, Vector3 endPosition, float time, bool isZTimeWize = true)
@@ -35,4 +36,5 @@ public class MoveCurves :  MonoBehaviour {
         }
         obj.position = startPosition + Horizontal;
     }
+}
 }

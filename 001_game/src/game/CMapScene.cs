@@ -280,7 +280,7 @@ namespace game
         {
             bubble.SetActive(true);
             bubble.transform.position = Vector2.zero;
-            bubble.GetComponentInChildren<Text>().text = TextReplaceController.GetText(key);
+            bubble.GetComponentInChildren<Text>().text = TextReplaceController.GetTextByKey(key);
         }
 
         public void ShowBubbleNamedButton(Button _button, int openLevel)

@@ -254,7 +254,7 @@ namespace game
             }
             target.z += target.y * CommonIncludes.PlaneAngle;
 
-            if (target != transform.position)
+            if (isArrived || target != transform.position)
             {
                 return target;
             }

@@ -162,7 +162,7 @@ namespace game
             MoveTo(to);
         }
 
-        public void SetWorkAnimation(string animationName)
+        public void SetWorkAnimation(string animationName = "Work")
         {
             StateMachine.Play(animationName, 0);
             StateMachine.Update(0);

@@ -59,8 +59,8 @@ namespace game
                 foreach (var a in Resources.LoadAll<AwardItem>("Awards"))
                     Achievments.Add(new Award(a));
                 ResetLevelAwards();
-                SceneManager.sceneLoaded += OnLevelFinishedLoading;
-                OnLevelFinishedLoading(SceneManager.GetActiveScene(), LoadSceneMode.Single);
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnLevelFinishedLoading;
+                OnLevelFinishedLoading(UnityEngine.SceneManagement.SceneManager.GetActiveScene(), LoadSceneMode.Single);
             
 		}
 
@@ -119,7 +119,7 @@ namespace game
 			AddProgress(name, 1);
 		}
 
-		public void AddProgress(string _name, int _count)
+		public void AddProgress(string _name, int _count = 1)
 		{
 			if (!LevelAwards.ContainsKey(_name))
 				return;
@@ -160,8 +160,8 @@ namespace game
 		float lastStartTime = 0;
 		void ShowPanel(Award achiev)
 		{
-			lastStartTime = Time.unscaledTime + showTime + 0.05f;
 			float waitTime = lastStartTime - Time.unscaledTime;
+			lastStartTime = Mathf.Max(lastStartTime, Time.unscaledTime) + showTime + 0.05f;
 			StartCoroutine(MovePanel(achiev, waitTime));
 		}
 

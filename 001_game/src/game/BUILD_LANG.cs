@@ -1,0 +1,10 @@
+namespace game
+{
+    public enum BUILD_LANG
+    {
+        ENG,
+        RUS,
+        DCH,
+        KOR
+    }
+}

@@ -1,0 +1,18 @@
+namespace game
+{
+    // An order's make-up: value = hard * 8 + simple (ClientQueue: how many hard and simple resources;
+    // HardTutorialClientQueue: the 1-based index of the hard and of the simple resource, 0 for none).
+    public enum OrderType
+    {
+        None = 0,
+        Simple1 = 1,
+        Simple2 = 2,
+        Simple3 = 3,
+        Hard1 = 8,
+        Hard1Simple1 = 9,
+        Hard1Simple2 = 10,
+        Hard2 = 16,
+        Hard2Simple1 = 17,
+        Hard3 = 24
+    }
+}

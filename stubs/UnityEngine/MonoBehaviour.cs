@@ -1,0 +1,34 @@
+// Stand-in for Unity's UnityEngine.MonoBehaviour: the base of the game's scripts. The engine
+// (Engine.cs) sends its messages; coroutines are kept here and stepped by the engine each frame.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, enableSent;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Engine.StartCoroutine(this, routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null)
+            {
+                Engine.StopCoroutines(this, c => c == routine);
+            }
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            Engine.StopCoroutines(this, c => c.Runs(routine));
+        }
+
+        public void StopAllCoroutines()
+        {
+            Engine.StopCoroutines(this, c => true);
+        }
+    }
+}
