@@ -44,7 +44,7 @@ namespace example
             public Button CreateButton, DeleteButton, SelectButton, CloseButton;
             public InputField NameField;
             public Button CreateOk, CreateCancel, DeleteYes, DeleteNo, MessageOk;
-            public List<Toggle> Modes = new List<Toggle>();
+            public List<Toggle> Modes;
             public Text Welcome, Message;
 
             public CMapScene Map;
@@ -72,7 +72,6 @@ namespace example
             GameObject canvas = Root("Canvas_UI");
             canvas.AddComponent<Canvas>();
             canvas.AddComponent<Animator>();
-            s.Main = canvas.AddComponent<CMainMenuScene>();
             Transform ui = canvas.transform;
 
             s.Logo = Add<Image>("Logo", ui);
@@ -103,6 +102,9 @@ namespace example
 
             s.AchievementPopup = AchievementPopup(ui);
 
+            // Added last, it starts after the player panel: back from a level, the panel (closing itself
+            // for the loaded player) has given the main menu back before the map opens over it.
+            s.Main = canvas.AddComponent<CMainMenuScene>();
             canvas.SetActive(true);
             return s;
         }
@@ -185,6 +187,7 @@ namespace example
                 s.Levels[i] = level;
             }
 
+            // The map's own buttons: a closing child panel gives these back, the levels keep what CMapScene set.
             GameObject buttons = Node("Buttons", map);
             s.MapPanel.ButtonHolder = buttons;
             s.BackButton = MakeButton("BackButton", buttons.transform, () => s.MapPanel.Close());
@@ -193,7 +196,9 @@ namespace example
             s.RightButton = MakeButton("RightButton", buttons.transform, null);
             for (int i = 1; i <= 8; i++)
             {
-                s.Cartoons.Add(MakeButton("cartoon_" + i, buttons.transform, null));
+                Button cartoon = MakeButton("cartoon_" + i, buttons.transform, null);
+                cartoon.onClick.AddListener(() => s.Map.MoveTo(cartoon));
+                s.Cartoons.Add(cartoon);
             }
 
             s.BlackScreen = Add<Image>("BlackScreen", map);
@@ -218,6 +223,7 @@ namespace example
 
             s.Map = s.MapPanel.gameObject.AddComponent<CMapScene>();
             s.Map.bubble = s.Bubble;
+            s.Map.debug_levels_count = LevelCount;
             EngineDriver.SetField(s.Map, "LeftButton", s.LeftButton.gameObject);
             EngineDriver.SetField(s.Map, "RightButton", s.RightButton.gameObject);
             EngineDriver.SetField(s.Map, "BlackScreen", s.BlackScreen);
@@ -550,7 +556,7 @@ namespace example
         // ---- building blocks ----
 
         // A scene root, inactive until its content is finished.
-        static GameObject Root(string name)
+        public static GameObject Root(string name)
         {
             GameObject go = Node(name, null);
             go.SetActive(false);
@@ -572,7 +578,7 @@ namespace example
             return Node(name, parent).AddComponent<T>();
         }
 
-        static Button MakeButton(string name, Transform parent, UnityAction click)
+        public static Button MakeButton(string name, Transform parent, UnityAction click)
         {
             Button button = Add<Button>(name, parent);
             if (click != null)
@@ -583,7 +589,7 @@ namespace example
         }
 
         // A closed child panel of parent.
-        static Panel SubPanel(string name, Transform at, Panel parent)
+        public static Panel SubPanel(string name, Transform at, Panel parent)
         {
             Panel panel = Add<Panel>(name, at);
             EngineDriver.SetField(panel, "Parent", parent);
@@ -594,7 +600,7 @@ namespace example
         // Prefabs live under an inactive holder of the scene: their clones are active, the originals never wake.
         static Transform templates;
 
-        static Transform Templates()
+        public static Transform Templates()
         {
             if (templates == null)
             {

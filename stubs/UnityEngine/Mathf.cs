@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Mathf: float math helpers.
+// Stand-in for Unity's UnityEngine.Mathf: float math functions.
 using System;
 
 namespace UnityEngine

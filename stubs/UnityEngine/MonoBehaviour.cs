@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.MonoBehaviour: the base of the game's scripts. The engine
-// (Engine.cs) sends its messages; coroutines are kept here and stepped by the engine each frame.
+// (Engine.cs) sends its messages and steps the coroutines started here each frame.
 using System.Collections;
 
 namespace UnityEngine

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object: the base of everything the engine owns. Keeps Unity's
-// "destroyed means null" comparison, the name, and the static Instantiate/Destroy/Find helpers.
+// "destroyed means null" comparison, the name, and the static Instantiate/Destroy/Find methods.
 using System.Collections.Generic;
 
 namespace UnityEngine

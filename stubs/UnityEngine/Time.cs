@@ -15,8 +15,6 @@ namespace UnityEngine
         public static float fixedUnscaledDeltaTime { get { return frameDelta; } }
         public static float time { get { return (float)exactTime; } }
         public static float unscaledTime { get { return (float)exactUnscaledTime; } }
-        public static float realtimeSinceStartup { get { return (float)exactUnscaledTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
 
         internal static void Advance(float dt)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Vector2 and Vector3: plain float vectors with Unity's operators,
-// the helpers the game uses and the 2D<->3D conversions.
+// the functions the game uses and the 2D<->3D conversions.
 using System;
 
 namespace UnityEngine
