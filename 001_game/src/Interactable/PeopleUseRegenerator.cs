@@ -67,6 +67,7 @@ namespace Interactable
                 Helper.Next();
             }
             FreeClient();
+            ArrivedClient = null;
         }
 
         protected virtual void FreeClient() {
