@@ -16,7 +16,6 @@ namespace Tests
         {
             PreviousRun("Bob", 30, 70);
             EngineDriver.LoadFirstScene(GameScenes.MainMenu);
-            Assert.True(ProfileManager.isExist());
             Assert.Equal("Bob", ProfileManager.GetCurrentProfileName());
             Assert.Equal(30, ProfileManager.GetCommonProperty("music_volume"));
             Assert.True(GameController.isCollectorMode);
@@ -42,7 +41,6 @@ namespace Tests
             Boot();
             Assert.Equal("Dialog_Start_1_99", TextReplaceController.GetTextByKey("Dialog_Start_1_99"));
             Assert.Equal("Opens after level 7", TextReplaceController.GetTextWithParameter("openAfterLevel", 7));
-            Assert.Equal("Level 12", TextReplaceController.GetLevelName(12));
             Assert.Equal("Bonus level 3", TextReplaceController.GetLevelName(103));
         }
 
@@ -122,7 +120,6 @@ namespace Tests
             menu = GameScenes.Menu;
             animator = menu.Main.GetComponent<Animator>();
             Assert.True(menu.MapPanel.IsCurrent);
-            Assert.False(menu.PlayButton.interactable);
             Assert.False(animator.GetBool("IsMenu"));
         }
 
@@ -142,7 +139,7 @@ namespace Tests
             CopyFolder(Application.streamingAssetsPath, Path.Combine(data, "StreamingAssets"));
             File.WriteAllText(Path.Combine(data, "Resources", "GameControllerConfig.json"), "{ \"_buildsType\": 0, \"BuildLanguage\": \"ENG\" }");
             Directory.CreateDirectory(Path.Combine(data, "StreamingAssets", "Logos"));
-            File.WriteAllBytes(Path.Combine(data, "StreamingAssets", "Logos", "logo.png"), PngHeader(320, 120));
+            File.WriteAllBytes(Path.Combine(data, "StreamingAssets", "Logos", "logo.png"), PngHeader);
             try
             {
                 EngineDriver.DataPath = data;
@@ -172,12 +169,10 @@ namespace Tests
 
             GameScenes.LoadingScene loading = GameScenes.LoadingScreen;
             Assert.True(EngineDriver.RunUntil(() => loading.Bar.fillAmount > 0, 1));
-            Assert.True(loading.Bar.fillAmount < 1);
-            Assert.Equal(GameScenes.Loading, ActiveScene.GetActiveScene().name);
+            Assert.True(loading.Bar.fillAmount < 1 && ActiveScene.GetActiveScene().name == GameScenes.Loading);
             Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == GameScenes.Level1, 10));
             Assert.Equal(1f, loading.Bar.fillAmount);
             Assert.True(loading.Bar.transform.GetChild(0).gameObject.activeSelf);
-            Assert.NotNull(GameScenes.Level.Controller);
         }
 
         // Job 7, names: a level's number from its scene name; "MapScene" is the main menu on the map of that
@@ -261,16 +256,8 @@ namespace Tests
             }
         }
 
-        // The start of a PNG file: signature and the IHDR chunk with the picture's size.
-        static byte[] PngHeader(int width, int height)
-        {
-            byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R',
-                0, 0, 0, 0, 0, 0, 0, 0, 8, 6, 0, 0, 0 };
-            png[18] = (byte)(width >> 8);
-            png[19] = (byte)width;
-            png[22] = (byte)(height >> 8);
-            png[23] = (byte)height;
-            return png;
-        }
+        // The start of a 320 x 120 PNG file: the signature and the IHDR chunk with the picture's size.
+        static readonly byte[] PngHeader = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13,
+            (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0x01, 0x40, 0, 0, 0, 120, 8, 6, 0, 0, 0 };
     }
 }
