@@ -134,27 +134,17 @@ namespace Tests
             Assert.Equal("logo_default", menu.Logo.sprite.name);
 
             // A standard edition build's data: the shipped data with its own config and logo.
-            string data = Path.Combine(DataDir, "StandardBuild");
-            CopyFolder(Path.Combine(Application.dataPath, "Resources"), Path.Combine(data, "Resources"));
-            CopyFolder(Application.streamingAssetsPath, Path.Combine(data, "StreamingAssets"));
+            string data = UseCopyOfGameData();
             File.WriteAllText(Path.Combine(data, "Resources", "GameControllerConfig.json"), "{ \"_buildsType\": 0, \"BuildLanguage\": \"ENG\" }");
             Directory.CreateDirectory(Path.Combine(data, "StreamingAssets", "Logos"));
             File.WriteAllBytes(Path.Combine(data, "StreamingAssets", "Logos", "logo.png"), PngHeader);
-            try
-            {
-                EngineDriver.DataPath = data;
-                Restart();
-                menu = Boot();
-                Assert.False(GameController.isCollectorMode);
-                Assert.False(menu.CollectorsOnly.activeSelf);
-                Assert.True(menu.StandardOnly.activeSelf);
-                Assert.Equal(320, menu.Logo.sprite.texture.width);
-                Assert.Equal(new Vector2(320, 120), menu.Logo.rectTransform.sizeDelta);
-            }
-            finally
-            {
-                EngineDriver.DataPath = null;
-            }
+            Restart();
+            menu = Boot();
+            Assert.False(GameController.isCollectorMode);
+            Assert.False(menu.CollectorsOnly.activeSelf);
+            Assert.True(menu.StandardOnly.activeSelf);
+            Assert.Equal(320, menu.Logo.sprite.texture.width);
+            Assert.Equal(new Vector2(320, 120), menu.Logo.rectTransform.sizeDelta);
         }
 
         // Job 7: a non-immediate move goes through LoadingScene, which fills its bar and then lets the level in
@@ -213,30 +203,18 @@ namespace Tests
                 EngineDriver.Click(menu.PlayerButton.gameObject);
                 EngineDriver.Click(menu.CreateButton.gameObject);
             }
-            menu.NameField.text = "";
-            EngineDriver.Type(menu.NameField, name);
-            EngineDriver.Click(menu.CreateOk.gameObject);
+            CreatePlayer(menu, name);
             ProfileManager.SetCommonProperty("music_volume", music);
             ProfileManager.SetCommonProperty("sound_volume", sound);
             Application.Quit();
             Restart();
         }
 
-        void Restart()
-        {
-            EngineDriver.Reset();
-            SetStatic(typeof(ProfileManager), "isInstance", false);
-            SetStatic(typeof(ProfileManager), "Instance", null);
-            GameController.CurrentLevelNumber = 0;
-            GameController.CurrentMenuNumber = 0;
-        }
-
         // Level 12 (the second setting) through the loading scene; its content does not matter here.
         static void GoToLevel12()
         {
             EngineDriver.RegisterScene("level_12", () => { });
-            SceneManager.Instance.MoveToScene("level_12", false);
-            Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == "level_12", 10));
+            GoTo("level_12");
         }
 
         static void AssertPlays(AudioSource source, string clip, float volume)
@@ -244,16 +222,6 @@ namespace Tests
             Assert.True(source.isPlaying);
             Assert.Equal(clip, source.clip.name);
             Assert.Equal(volume, source.volume, 3);
-        }
-
-        static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
         }
 
         // The start of a 320 x 120 PNG file: the signature and the IHDR chunk with the picture's size.

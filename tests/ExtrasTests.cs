@@ -13,27 +13,13 @@ using ActiveScene = UnityEngine.SceneManagement.SceneManager;
 namespace Tests
 {
     // The extras example/Game does not visit (memory mini-game, cartoons, music list), built here as their scenes hold them.
-    public class ExtrasTests : GameTest, IDisposable
+    public class ExtrasTests : GameTest
     {
         private static readonly byte[] Mp3 = { 0x49, 0x44, 0x33, 3, 0 };   // the start of an mp3 file
 
         private Desk desk;
         private MiniGameResult results;
         private CartoonScene[] cartoons;
-
-        // The music tests read the game data from a copy: the data path goes back for the next test.
-        void IDisposable.Dispose()
-        {
-            EngineDriver.DataPath = null;
-            Dispose();
-        }
-
-        private static void GoTo(string scene)
-        {
-            game.SceneManager.Instance.MoveToScene(scene, false);
-            Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == scene, 10));
-            EngineDriver.Frame();
-        }
 
         // The memory mini-game's level: the time bar, the desk of cards in a holder, the results.
         private void BuildMemory()
@@ -76,6 +62,7 @@ namespace Tests
             EngineDriver.RegisterScene("level_61", BuildMemory);
             Boot();
             GoTo("level_61");
+            EngineDriver.Frame();
             EngineDriver.Run(6);   // the cards show for 5 s, then turn
             return desk.GetComponentsInChildren<Card>();
         }
@@ -167,6 +154,7 @@ namespace Tests
             Boot();
             ProfileManager.SetString("AfterCartooneScene", GameScenes.Level1);
             GoTo("cartoon_1");
+            EngineDriver.Frame();
             Text text = cartoons[0].transform.parent.Find("Text").GetComponent<Text>();
             Transform pictures = cartoons[0].transform;
             Assert.Equal("Once upon a time a girl dreamed of her own little café.", text.text);
@@ -189,17 +177,9 @@ namespace Tests
         // music list (its tracks; an item prefab with a name, a play toggle and a save button).
         private MusicListCe BootWithMusicList(params string[] files)
         {
-            string data = Path.Combine(DataDir, "Data");
-            foreach (string file in new[] { "Resources", "StreamingAssets" }
-                .SelectMany(d => Directory.GetFiles(Path.Combine(Application.dataPath, d), "*", SearchOption.AllDirectories)))
-            {
-                string copy = Path.Combine(data, Path.GetRelativePath(Application.dataPath, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            string data = UseCopyOfGameData();
             string music = Directory.CreateDirectory(Path.Combine(data, "StreamingAssets", "Music")).FullName;
             File.WriteAllBytes(Path.Combine(music, "theme.mp3"), Mp3);
-            EngineDriver.DataPath = data;
             Boot();
 
             GameObject item = Node("Track", Templates());

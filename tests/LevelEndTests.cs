@@ -19,25 +19,8 @@ namespace Tests
             Boot();
             ProfileManager.createProfile("Tester");
             setUp?.Invoke();
-            // Floating incomes queue up per position for the whole process: a former test's must not delay these.
-            SetStatic(typeof(IncomeText), "LastTimes", new Dictionary<Vector2, float>());
-            return Enter(number);
-        }
-
-        private static GameScenes.LevelScene Enter(int number)
-        {
             GameController.CurrentLevelNumber = number;
-            game.SceneManager.Instance.MoveToScene(GameScenes.Level1, true);
-            EngineDriver.Frame();
-            return GameScenes.Level;
-        }
-
-        private static void SkipDialog(GameScenes.LevelScene level)
-        {
-            for (int i = 0; i < 10 && level.Dialog.gameObject.activeSelf; i++)
-            {
-                EngineDriver.Click(level.DialogNext.gameObject);
-            }
+            return LoadLevelScene();
         }
 
         // The guest's order bubble shows that item.
@@ -51,10 +34,11 @@ namespace Tests
             return c.GetComponentsInChildren<Text>();
         }
 
+        // The level's property as saved in the player's profile (for its difficulty, as ProfileManager keeps it).
         private static int Saved(string key)
         {
-            Assert.Equal(READ_PROFILE_RESULT.SUCCEED, ProfileManager.loadProfile("Tester"));
-            return ProfileManager.GetProperty(key);
+            CUserProfile saved = SavedProfile("Tester");
+            return saved.GetProperty(key + saved.Difficulty);
         }
 
         // Job 11: level end and results
@@ -262,7 +246,8 @@ namespace Tests
             LoadLevel(12);
             foreach (var (number, hat) in new[] { (12, "cowboy_hat"), (5, "no_hat") })
             {
-                GameScenes.LevelScene level = Enter(number);
+                GameController.CurrentLevelNumber = number;
+                GameScenes.LevelScene level = LoadLevelScene();
                 EngineDriver.Run(0.2f);
                 Assert.True(level.Waiter.gameObject.activeSelf);
                 Assert.True(level.Waiter.transform.Find("Hat").GetComponent<Animator>().GetCurrentAnimatorStateInfo(1).IsName(hat), hat);

@@ -16,9 +16,7 @@ namespace Tests
         private GameScenes.MenuScene BootWithPlayer()
         {
             GameScenes.MenuScene menu = Boot();
-            menu.NameField.text = "";
-            EngineDriver.Type(menu.NameField, "Alice");
-            EngineDriver.Click(menu.CreateOk.gameObject);
+            CreatePlayer(menu, "Alice");
             EngineDriver.Click(menu.CloseButton.gameObject);
             EngineDriver.Run(0.2f);
             return GameScenes.Menu;
@@ -231,10 +229,7 @@ namespace Tests
             Assert.True(EngineDriver.RunUntil(() => GameScenes.Level != before && ActiveScene.GetActiveScene().name == GameScenes.Level1, 10));
             EngineDriver.Run(0.2f);
             GameScenes.LevelScene level = GameScenes.Level;
-            while (level.Dialog.gameObject.activeSelf)
-            {
-                EngineDriver.Click(level.DialogNext.gameObject);
-            }
+            SkipDialog(level);
             return level;
         }
     }

@@ -71,9 +71,7 @@ namespace Tests
             string bob = ProfileFile("Bob");
             File.WriteAllText(bob, File.ReadAllText(bob).Replace("value=\"50\"", "value=\"100\""));
 
-            EngineDriver.Reset();
-            SetStatic(typeof(ProfileManager), "isInstance", false);
-            SetStatic(typeof(ProfileManager), "Instance", null);
+            Restart();
             menu = Boot();
             Assert.True(menu.MessagePanel.IsCurrent);
             Assert.Equal("The saved game of Bob was damaged and has been removed.", menu.Message.text);
@@ -145,13 +143,6 @@ namespace Tests
             Assert.Equal(READ_PROFILE_RESULT.FILE_NOT_FOUND, result);
         }
 
-        private static void CreatePlayer(GameScenes.MenuScene menu, string name)
-        {
-            menu.NameField.text = "";
-            EngineDriver.Type(menu.NameField, name);
-            EngineDriver.Click(menu.CreateOk.gameObject);
-        }
-
         private string ProfileFile(string name)
         {
             return Path.Combine(DataDir, name + ".xml");
@@ -166,18 +157,10 @@ namespace Tests
             return value;
         }
 
-        private static CUserProfile SavedProfile(string name)
-        {
-            READ_PROFILE_RESULT result;
-            return XmlConfigHandler.LoadFromFile<CUserProfile>(name, out result);
-        }
-
         // Loads level 1 of GameScenes and reads its MoneyBar's star levels.
         private static float[] StarLevelsOfLevel()
         {
-            SceneManager.Instance.MoveToScene(GameScenes.Level1, true);
-            EngineDriver.Frame();
-            return EngineDriver.GetField<float[]>(GameScenes.Level.MoneyBar, "StarLevels");
+            return EngineDriver.GetField<float[]>(LoadLevelScene().MoneyBar, "StarLevels");
         }
     }
 }

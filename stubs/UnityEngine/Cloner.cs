@@ -14,23 +14,14 @@ namespace UnityEngine
     {
         const int MaxDepth = 10;
 
-        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldSpace = false)
+        internal static Object Clone(Object original, Transform parent, bool worldSpace)
         {
             if (original == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                Object single = (Object)Activator.CreateInstance(original.GetType(), true);
-                map[original] = single;
-                CopyFields(original, single, map, 0);
-                single.name = original.name + "(Clone)";
-                return single;
-            }
-
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             GameObject copy = CopyTree(source, map);
             copy.name = source.name + "(Clone)";
             foreach (KeyValuePair<object, object> pair in map)
@@ -42,12 +33,7 @@ namespace UnityEngine
             }
             Transform t = copy.transform;
             t.Attach(parent);
-            if (position.HasValue)
-            {
-                t.position = position.Value;
-                t.rotation = rotation.Value;
-            }
-            else if (parent == null || worldSpace)
+            if (parent == null || worldSpace)
             {
                 t.position = source.transform.position;
                 t.rotation = source.transform.rotation;

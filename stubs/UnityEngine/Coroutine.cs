@@ -14,7 +14,6 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        readonly IEnumerator routine;
         internal object waitFor;
         internal int yieldFrame;
         double until;
@@ -22,13 +21,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
-        }
-
-        internal bool Runs(IEnumerator r)
-        {
-            return routine == r;
         }
 
         internal void Wait(object instruction)

@@ -9,7 +9,7 @@ namespace UnityEngine
         // and interactable takes nothing.
         public static void Type(UnityEngine.UI.InputField field, string text)
         {
-            if (!field.isActiveAndEnabled || !field.IsInteractable())
+            if (!field.isActiveAndEnabled || !field.interactable)
             {
                 return;
             }

@@ -6,7 +6,7 @@
 //   Click / PointerEnter / PointerExit / PressKey   the player's mouse and keyboard;
 //   SetField / GetField              serialized fields by name, as Unity's scene loading sets them;
 //   DataPath / PersistentDataPath    where the game data is read and saved data goes;
-//   Reset / ClearScenes              a fresh engine (between tests).
+//   Reset                            a fresh engine (between tests).
 // One frame: scene loads that are due, Start for new scripts, pointer events, FixedUpdate, Update,
 // coroutines, then the destroys that are due.
 using System;
@@ -37,16 +37,11 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
-            SceneManager.Reset(false);
+            SceneManager.Reset();
             Time.Reset();
             Input.Reset();
             hovered = null;
             Application.quit = false;
-        }
-
-        public static void ClearScenes()
-        {
-            SceneManager.Reset(true);
         }
 
         public static void RegisterScene(string name, Action build)
@@ -133,8 +128,8 @@ namespace UnityEngine
 
         // ---- the player's mouse and keys ----
 
-        // A press in one frame and the release in the next, over the object: EventTrigger entries,
-        // a collider's OnMouse* messages, then a Button's onClick or a Toggle's flip.
+        // A press in one frame and the release in the next, over the object: the pointer's enter and
+        // exit, a collider's OnMouse* messages, then a Button's onClick or a Toggle's flip.
         public static void Click(GameObject go)
         {
             bool wasHovered = hovered == go;
@@ -145,17 +140,14 @@ namespace UnityEngine
                 {
                     Enter(go);
                 }
-                Trigger(go, EventTriggerType.PointerDown);
                 MouseMessage(go, "OnMouseDown");
             });
             Input.held[0] = false;
             Input.released[0] = true;
             Frame(DefaultStep, () =>
             {
-                Trigger(go, EventTriggerType.PointerUp);
                 MouseMessage(go, "OnMouseUp");
                 MouseMessage(go, "OnMouseUpAsButton");
-                Trigger(go, EventTriggerType.PointerClick);
                 Button button = go.GetComponent<Button>();
                 if (Reachable(button) && button.interactable)
                 {
@@ -231,7 +223,7 @@ namespace UnityEngine
                     {
                         if (entry.eventID == type)
                         {
-                            entry.callback.Invoke(new PointerEventData());
+                            entry.callback.Invoke(new BaseEventData());
                         }
                     }
                 }

@@ -21,11 +21,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutines(this, c => c.Runs(routine));
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, c => true);

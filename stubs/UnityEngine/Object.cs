@@ -63,17 +63,12 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, null, null);
+            return (T)Cloner.Clone(original, null, false);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace = false) where T : Object
         {
-            return (T)Cloner.Clone(original, parent, null, null, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, position, rotation);
+            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
         }
 
         // ---- Destroy ----

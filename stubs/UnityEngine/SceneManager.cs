@@ -97,15 +97,12 @@ namespace UnityEngine.SceneManagement
             builders[sceneName] = build;
         }
 
-        internal static void Reset(bool clearBuilders)
+        // The registered builders stay.
+        internal static void Reset()
         {
             loads.Clear();
             activeScene = "";
             sceneLoaded = null;
-            if (clearBuilders)
-            {
-                builders.Clear();
-            }
         }
     }
 }

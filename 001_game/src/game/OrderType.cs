@@ -5,14 +5,6 @@ namespace game
     public enum OrderType
     {
         None = 0,
-        Simple1 = 1,
-        Simple2 = 2,
-        Simple3 = 3,
-        Hard1 = 8,
-        Hard1Simple1 = 9,
-        Hard1Simple2 = 10,
-        Hard2 = 16,
-        Hard2Simple1 = 17,
-        Hard3 = 24
+        Simple1 = 1
     }
 }

@@ -254,7 +254,7 @@ namespace game
             }
             target.z += target.y * CommonIncludes.PlaneAngle;
 
-            if (isArrived || target != transform.position)
+            if (target != transform.position)
             {
                 return target;
             }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems: EventTrigger (a list of pointer-event entries and
-// their callbacks), EventTriggerType, BaseEventData and PointerEventData. There is no event system:
-// the engine driver's pointer calls run the entries of the matching event type.
+// their callbacks), EventTriggerType and BaseEventData. There is no event system: the engine
+// driver's pointer enter and exit run the entries of the matching event type.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -10,18 +10,11 @@ namespace UnityEngine.EventSystems
     public enum EventTriggerType
     {
         PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4
-    }
-
-    public class BaseEventData
-    {
+        PointerExit = 1
     }
 
     // What a pointer event passes to the entries' callbacks.
-    public class PointerEventData : BaseEventData
+    public class BaseEventData
     {
     }
 
@@ -35,7 +28,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -44,7 +37,6 @@ namespace UnityEngine.EventSystems
         public List<Entry> triggers
         {
             get { return m_Delegates ?? (m_Delegates = new List<Entry>()); }
-            set { m_Delegates = value; }
         }
     }
 }

@@ -14,13 +14,10 @@ namespace UnityEngine
         // Seconds; a clip read from game data may give its own length.
         public float length = 1f;
 
-        public GameObject sampledObject { get; private set; }
-
         public float sampledTime { get; private set; }
 
         public void SampleAnimation(GameObject go, float time)
         {
-            sampledObject = go;
             sampledTime = time;
         }
     }
@@ -63,8 +60,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { floats.TryGetValue(id, out float v); return v; }
 
         public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { bools[id] = value; }

@@ -32,14 +32,8 @@ namespace UnityEngine
 
         public void Play()
         {
-            PlayDelayed(0f);
-        }
-
-        // The sound counts as playing during the delay too.
-        public void PlayDelayed(float delay)
-        {
             playingClip = clip;
-            startTime = Time.unscaledTime + delay;
+            startTime = Time.unscaledTime;
             pauseTime = -1f;
         }
 

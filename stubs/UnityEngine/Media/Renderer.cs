@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public enum SpriteDrawMode
     {
-        Simple = 0,
-        Sliced = 1,
-        Tiled = 2
+        Simple = 0
     }
 
     public class Renderer : Component
@@ -24,7 +22,7 @@ namespace UnityEngine
         public Vector2 size;
     }
 
-    // Plays from Play until Stop (a looping system, Unity's default).
+    // Plays from Play on (a looping system, Unity's default).
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
@@ -32,11 +30,6 @@ namespace UnityEngine
         public void Play()
         {
             isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
         }
     }
 

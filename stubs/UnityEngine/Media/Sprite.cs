@@ -11,8 +11,7 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto = 0,
-        ForceSoftware = 1
+        Auto = 0
     }
 
     public class Texture2D : Object
@@ -21,14 +20,8 @@ namespace UnityEngine
 
         public int height { get; private set; }
 
-        public TextureFormat format { get; private set; }
-
         // A blank texture, as a placeholder read from game data by name.
         Texture2D()
-        {
-        }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
         {
         }
 
@@ -36,7 +29,6 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
         }
 
         // Takes the image's size from a PNG or JPEG file's bytes; anything else is refused (false).

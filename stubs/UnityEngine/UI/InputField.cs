@@ -28,7 +28,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public bool isFocused { get; private set; }

@@ -14,11 +14,6 @@ namespace UnityEngine.UI
             get { return m_Interactable; }
             set { m_Interactable = value; }
         }
-
-        public bool IsInteractable()
-        {
-            return m_Interactable;
-        }
     }
 
     public class Button : Selectable
@@ -33,7 +28,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
     }
 
