@@ -225,12 +225,18 @@ namespace Tests
             EngineDriver.PointerExit(level.Upgrade.gameObject);
             Assert.False(bubble.activeSelf);
 
-            EngineDriver.Click(level.Upgrade.gameObject);   // 30 is too little for 50
+            EngineDriver.Click(level.Upgrade.gameObject);   // the purchase opens; 30 is too little for 50
+            GameObject shopping = level.ShopBuy.transform.parent.gameObject;
+            Assert.True(shopping.activeSelf);
+            Assert.Equal("Flowers on the tables: 50", shopping.GetComponentInChildren<Text>().text);
+            EngineDriver.Click(level.ShopBuy.gameObject);
+            Assert.False(shopping.activeSelf);
             Assert.True(level.Upgrade.gameObject.activeSelf);
             Assert.Equal(30, ProfileManager.GetProperty("UpgradeMoney"));
 
             ProfileManager.SetProperty("UpgradeMoney", 80);
             EngineDriver.Click(level.Upgrade.gameObject);
+            EngineDriver.Click(level.ShopBuy.gameObject);
             Assert.False(level.Upgrade.gameObject.activeSelf);
             Assert.Equal("flowers_upgraded", flowers.sprite.name);
             Assert.Equal(5, level.Place.bonusTips);   // the guests tip for it

@@ -300,6 +300,7 @@ namespace example
             public InGameMenu Menu;
             public Button MenuButton, MenuContinue, MenuRestart, SimpleYes;
             public ShopPanel Shop;
+            public Button ShopBuy;
             public ImageUpgrade Upgrade;
             public UpgradableImage Upgradable;
             public Achivment AchievementPopup;
@@ -395,6 +396,12 @@ namespace example
             Add<Text>("Text", bubble.transform);
             bubble.SetActive(false);
             EngineDriver.SetField(s.Shop, "Bubble", bubble);
+            GameObject shopping = Node("ShoppingPanel", s.Shop.transform);
+            Add<Text>("Text", shopping.transform);
+            s.ShopBuy = MakeButton("Buy", shopping.transform, s.Shop.Buy);
+            MakeButton("Close", shopping.transform, () => shopping.SetActive(false));
+            shopping.SetActive(false);
+            EngineDriver.SetField(s.Shop, "ShoppingPanel", shopping);
 
             s.MenuButton = MakeButton("MenuButton", hud, () => s.Menu.Open());
             BuildInGameMenu(s, ui);
