@@ -114,16 +114,8 @@ namespace UnityEngine
 
         static FieldInfo FindField(object target, string name)
         {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo field = t.GetField(name, flags);
-                if (field != null)
-                {
-                    return field;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field '" + name + "'");
+            return Resources.FindField(target.GetType(), name, false)
+                ?? throw new ArgumentException(target.GetType().Name + " has no field '" + name + "'");
         }
 
         // ---- the player's mouse and keys ----

@@ -73,13 +73,14 @@ namespace UnityEngine
             }
         }
 
-        static FieldInfo FindField(Type type, string name)
+        // The field of that name in the type or its bases (only a serialized one when asked).
+        internal static FieldInfo FindField(Type type, string name, bool isSerializedOnly = true)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null; t = t.BaseType)
             {
                 FieldInfo field = t.GetField(name, flags);
-                if (field != null && Cloner.IsSerialized(field))
+                if (field != null && (!isSerializedOnly || Cloner.IsSerialized(field)))
                 {
                     return field;
                 }
