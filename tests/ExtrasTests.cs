@@ -19,7 +19,6 @@ namespace Tests
 
         private Desk desk;
         private MiniGameResult results;
-        private CartoonScene[] cartoons;
 
         // The memory mini-game's level: the time bar, the desk of cards in a holder, the results.
         private void BuildMemory()
@@ -123,40 +122,16 @@ namespace Tests
             Assert.False(ShowsBack(a));
         }
 
-        // The text under two cartoons, the second shown after the first.
-        private void BuildCartoons()
-        {
-            GameObject root = Root("Cartoons");
-            Add<Text>("Text", root.transform);
-            cartoons = new[] { Cartoon("Cartoon1", root.transform, "Cartoon_1_1", "Cartoon_1_2"), Cartoon("Cartoon2", root.transform, "Cartoon_1_3") };
-            cartoons[0].NextCartoon = cartoons[1];
-            cartoons[1].gameObject.SetActive(false);
-            root.SetActive(true);
-        }
-
-        // A cartoon: one picture per text.
-        private static CartoonScene Cartoon(string name, Transform parent, params string[] texts)
-        {
-            CartoonScene cartoon = Add<CartoonScene>(name, parent);
-            cartoon.Texts = texts.ToList();
-            foreach (string text in texts)
-            {
-                Add<Image>(text, cartoon.transform);
-            }
-            return cartoon;
-        }
-
         // Job 17: cartoons
         [Fact]
         public void CartoonsShowTheirTextsInTurnThenTheStoredScene()
         {
-            EngineDriver.RegisterScene("cartoon_1", BuildCartoons);
             Boot();
             ProfileManager.SetString("AfterCartooneScene", GameScenes.Level1);
-            GoTo("cartoon_1");
+            GoTo(Cartoon1);
             EngineDriver.Frame();
-            Text text = cartoons[0].transform.parent.Find("Text").GetComponent<Text>();
-            Transform pictures = cartoons[0].transform;
+            Text text = Cartoons.Text;
+            Transform pictures = Cartoons.First.transform;
             Assert.Equal("Once upon a time a girl dreamed of her own little café.", text.text);
             Assert.True(pictures.GetChild(0).gameObject.activeSelf && !pictures.GetChild(1).gameObject.activeSelf);
 
@@ -166,7 +141,7 @@ namespace Tests
 
             EngineDriver.Click(text.gameObject);
             EngineDriver.Frame();
-            Assert.False(cartoons[0].gameObject.activeSelf);
+            Assert.False(Cartoons.First.gameObject.activeSelf);
             Assert.Equal("And the very first guests were already at the door!", text.text);
             EngineDriver.Click(text.gameObject);
             Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == GameScenes.Level1, 10));

@@ -73,9 +73,12 @@ namespace Tests
             // 65 with the bonuses; stars at 50, 110, 170 (NORMAL); the golden heart fills the fourth.
             Assert.True(EngineDriver.RunUntil(() => level.Results.gameObject.activeSelf, 10));
             Assert.Equal("Level 1", EngineDriver.GetField<Text>(level.Results, "title").text);
-            EngineDriver.Run(4);
             Transform stars = level.Results.transform.Find("Stars");
-            Assert.Equal(new[] { 1f, 0.25f, 0f }, Enumerable.Range(0, 3).Select(i => stars.GetChild(i).Find("SilverStar").GetComponent<Image>().fillAmount));
+            Image[] silver = Enumerable.Range(0, 3).Select(i => stars.GetChild(i).Find("SilverStar").GetComponent<Image>()).ToArray();
+            // the stars start empty and fill in turn: the first is filling, the others wait
+            Assert.True(silver[0].fillAmount < 1 && silver[1].fillAmount == 0 && silver[2].fillAmount == 0);
+            EngineDriver.Run(4);
+            Assert.Equal(new[] { 1f, 0.25f, 0f }, silver.Select(star => star.fillAmount));
             Assert.True(stars.GetChild(0).Find("GoldStar").gameObject.activeSelf);
 
             Assert.Equal(new[] { 100, 25, 0, 100 }, Enumerable.Range(0, 4).Select(i => Saved("Star_" + i + "_Lvl_1")));

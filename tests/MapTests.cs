@@ -87,7 +87,7 @@ namespace Tests
         public void LevelLockedBehindUnfinishedActivator()
         {
             GameScenes.MenuScene menu = BootWithPlayer();
-            Star(0, 1); Star(0, 2, 99); Star(0, 101, 99);
+            Star(0, 1); Star(0, 2, 99); Star(0, 101, 99); Star(0, 10, 1);
             Transform extra = menu.Move.Find("ExtraLevels");
             Button first = ExtraLevel(101, extra), second = ExtraLevel(102, extra);
             OpenMap(menu);
@@ -104,6 +104,10 @@ namespace Tests
             EngineDriver.PointerExit(second.gameObject);
             Assert.False(menu.Bubble.activeSelf);
             EngineDriver.PointerEnter(menu.Levels[2].gameObject);
+            Assert.Equal("2", menu.Bubble.GetComponentInChildren<Text>().text);
+            EngineDriver.PointerEnter(menu.Cartoons[1].gameObject);
+            Assert.Equal("Cartoon 2", menu.Bubble.GetComponentInChildren<Text>().text);
+            EngineDriver.PointerExit(menu.Cartoons[1].gameObject);
             Assert.False(menu.Bubble.activeSelf);
         }
 
@@ -154,11 +158,11 @@ namespace Tests
             // hover (the items' EventTrigger): shades an award still to collect, not a collected one
             Image picture = guests.GetComponentsInChildren<Image>()[1];
             Color shadow = picture.color;
-            guests.MouseOver();
+            EngineDriver.PointerEnter(guests.gameObject);
             Assert.NotEqual(shadow, picture.color);
-            guests.MouseExit();
+            EngineDriver.PointerExit(guests.gameObject);
             Assert.Equal(shadow, picture.color);
-            golden.MouseOver();
+            EngineDriver.PointerEnter(golden.gameObject);
             Assert.Equal(Color.white, golden.GetComponentsInChildren<Image>()[1].color);
         }
 
@@ -189,6 +193,43 @@ namespace Tests
             AwardController.Instance.AddResults();
             EngineDriver.Run(0.5f);
             return GameScenes.Menu.AchievementPopup.transform.GetChild(3).GetComponent<Text>().text;
+        }
+
+        // Jobs 6, 17: a level played after its cartoon and left through its results; the map's cartoon
+        // button then plays that cartoon and goes back to the map, not into the level
+        [Fact]
+        public void CartoonFromTheMapReturnsToTheMapAfterItsLevel()
+        {
+            GameScenes.MenuScene menu = BootWithPlayer();
+            Star(0, 0);   // cartoon_1's button follows level 0
+            EngineDriver.SetField(menu.Levels[1].GetComponent<LevelButton>(), "CartoonName", GameScenes.Cartoon1);
+            OpenMap(menu);
+            EngineDriver.Click(menu.Levels[1].gameObject);
+            EngineDriver.Click(menu.LevelPlay.gameObject);
+            WatchCartoon();
+            GameScenes.LevelScene level = EnterLevel(GameScenes.Level);
+            EngineDriver.SetField(level.Controller, "LevelTime", 1f);
+            Assert.True(EngineDriver.RunUntil(() => level.Results.gameObject.activeSelf, 5));
+            EngineDriver.Click(level.ResultsContinue.gameObject);
+            Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == GameScenes.MainMenu, 10));
+            EngineDriver.Run(0.2f);
+
+            EngineDriver.Click(GameScenes.Menu.Cartoons[0].gameObject);
+            WatchCartoon();
+            Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == GameScenes.MainMenu, 10));
+            EngineDriver.Run(0.2f);
+            Assert.True(GameScenes.Menu.MapPanel.IsCurrent);
+        }
+
+        // Through the loading scene into cartoon_1, clicked through its three texts.
+        private static void WatchCartoon()
+        {
+            Assert.True(EngineDriver.RunUntil(() => ActiveScene.GetActiveScene().name == GameScenes.Cartoon1, 10));
+            EngineDriver.Frame();
+            for (int i = 0; i < 3; i++)
+            {
+                EngineDriver.Click(GameScenes.Cartoons.Text.gameObject);
+            }
         }
 
         // Job 19: in-game menu

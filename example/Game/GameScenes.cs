@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using game;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace example
@@ -13,18 +14,20 @@ namespace example
     // (or a test) clicks; Register() hands the builders to the engine, keeping the last built scene.
     public static class GameScenes
     {
-        public const string MainMenu = "MainMenuScene", Loading = "LoadingScene", Level1 = "level_1";
+        public const string MainMenu = "MainMenuScene", Loading = "LoadingScene", Level1 = "level_1", Cartoon1 = "cartoon_1";
         public const int LevelCount = 12, PlayerSlots = 4;
 
         public static MenuScene Menu { get; private set; }
         public static LoadingScene LoadingScreen { get; private set; }
         public static LevelScene Level { get; private set; }
+        public static CartoonsScene Cartoons { get; private set; }
 
         public static void Register()
         {
             EngineDriver.RegisterScene(MainMenu, () => Menu = BuildMainMenu());
             EngineDriver.RegisterScene(Loading, () => LoadingScreen = BuildLoading());
             EngineDriver.RegisterScene(Level1, () => Level = BuildLevel());
+            EngineDriver.RegisterScene(Cartoon1, () => Cartoons = BuildCartoons());
         }
 
         // ---- MainMenuScene: the boot object, the main menu, the player panel, the map ----
@@ -178,6 +181,8 @@ namespace example
                 level.gameObject.AddComponent<Image>();
                 level.transform.localPosition = new Vector3((i - 1) * 200, 0, 0);
                 level.gameObject.AddComponent<LevelButton>();
+                OnPointer(level.gameObject, EventTriggerType.PointerEnter).AddListener(e => s.Map.ShowBubble(level));
+                OnPointer(level.gameObject, EventTriggerType.PointerExit).AddListener(e => s.Map.HideBubble());
                 Add<Text>("Index", level.transform);
                 Add<Image>("Frame", level.transform);
                 for (int j = 0; j < 4; j++)
@@ -198,6 +203,8 @@ namespace example
             {
                 Button cartoon = MakeButton("cartoon_" + i, buttons.transform, null);
                 cartoon.onClick.AddListener(() => s.Map.MoveTo(cartoon));
+                OnPointer(cartoon.gameObject, EventTriggerType.PointerEnter).AddListener(e => s.Map.ShowNamedBubble(cartoon));
+                OnPointer(cartoon.gameObject, EventTriggerType.PointerExit).AddListener(e => s.Map.HideBubble());
                 s.Cartoons.Add(cartoon);
             }
 
@@ -240,7 +247,8 @@ namespace example
             return popup.AddComponent<Achivment>();
         }
 
-        // One award of the achievement list: its own image, the award's picture, its texts.
+        // One award of the achievement list: its own image, the award's picture, its texts; the hover
+        // shades it (wired in the inspector, so that each copy shades itself).
         static Achivment AwardTemplate()
         {
             GameObject award = Node("Award", Templates());
@@ -248,7 +256,10 @@ namespace example
             Add<Image>("Picture", award.transform);
             Add<Text>("text", award.transform);
             Add<Text>("result", award.transform);
-            return award.AddComponent<Achivment>();
+            Achivment achivment = award.AddComponent<Achivment>();
+            EngineDriver.AddPersistentListener(OnPointer(award, EventTriggerType.PointerEnter), achivment.MouseOver);
+            EngineDriver.AddPersistentListener(OnPointer(award, EventTriggerType.PointerExit), achivment.MouseExit);
+            return achivment;
         }
 
         // ---- LoadingScene ----
@@ -427,10 +438,10 @@ namespace example
             for (int i = 0; i < 3; i++)
             {
                 Transform star = Node("Star" + i, resultStars).transform;
-                Add<Image>("SilverStar", star);
+                Add<Image>("SilverStar", star).fillAmount = 0;
                 Node("GoldStar", star).SetActive(false);
             }
-            s.ResultsContinue = MakeButton("continue_button", s.Results.transform, () => SceneManager.Instance.MoveToScene("MapScene", false));
+            s.ResultsContinue = MakeButton("continue_button", s.Results.transform, () => s.Menu.MoveToScene("continue_button"));
             s.Results.gameObject.SetActive(false);
 
             // Income: copies of this template float up where money was earned.
@@ -560,7 +571,53 @@ namespace example
             return fx.AddComponent<ParticleSystem>();
         }
 
+        // ---- cartoon_1: the story before the café opens, in two cartoons over one text ----
+
+        public class CartoonsScene
+        {
+            public Text Text;
+            public CartoonScene First, Second;
+        }
+
+        public static CartoonsScene BuildCartoons()
+        {
+            var s = new CartoonsScene();
+            GameObject root = Root("Cartoons");
+            s.Text = Add<Text>("Text", root.transform);
+            s.First = Cartoon("Cartoon1", root.transform, "Cartoon_1_1", "Cartoon_1_2");
+            s.Second = Cartoon("Cartoon2", root.transform, "Cartoon_1_3");
+            s.First.NextCartoon = s.Second;
+            s.Second.gameObject.SetActive(false);
+            root.SetActive(true);
+            return s;
+        }
+
+        // A cartoon: one picture per text.
+        static CartoonScene Cartoon(string name, Transform parent, params string[] texts)
+        {
+            CartoonScene cartoon = Add<CartoonScene>(name, parent);
+            cartoon.Texts = new List<string>(texts);
+            foreach (string text in texts)
+            {
+                Add<Image>(text, cartoon.transform);
+            }
+            return cartoon;
+        }
+
         // ---- building blocks ----
+
+        // A new entry of the object's EventTrigger for the pointer's enter or exit: the callback to wire.
+        static EventTrigger.TriggerEvent OnPointer(GameObject go, EventTriggerType type)
+        {
+            EventTrigger trigger = go.GetComponent<EventTrigger>();
+            if (!trigger)
+            {
+                trigger = go.AddComponent<EventTrigger>();
+            }
+            var entry = new EventTrigger.Entry { eventID = type };
+            trigger.triggers.Add(entry);
+            return entry.callback;
+        }
 
         // A scene root, inactive until its content is finished.
         public static GameObject Root(string name)

@@ -5,6 +5,7 @@
 //   Frame / Run / RunUntil           the player loop, one frame of dt unscaled seconds at a time;
 //   Click / PointerEnter / PointerExit / PressKey   the player's mouse and keyboard;
 //   SetField / GetField              serialized fields by name, as Unity's scene loading sets them;
+//   AddPersistentListener            a call wired in the inspector, kept by the copies of its object;
 //   DataPath / PersistentDataPath    where the game data is read and saved data goes;
 //   Reset                            a fresh engine (between tests).
 // One frame: scene loads that are due, Start for new scripts, pointer events, FixedUpdate, Update,
@@ -12,6 +13,7 @@
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -110,6 +112,13 @@ namespace UnityEngine
         public static T GetField<T>(object target, string field)
         {
             return (T)FindField(target, field).GetValue(target);
+        }
+
+        // `call` is a method of a scene object without arguments (a method group): the event keeps its
+        // target and name with its serialized data, so a copy by Instantiate calls the target's copy.
+        public static void AddPersistentListener(UnityEventBase unityEvent, UnityAction call)
+        {
+            unityEvent.AddPersistentCall((Object)call.Target, call.Method.Name);
         }
 
         static FieldInfo FindField(object target, string name)

@@ -1,6 +1,8 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction, UnityEvent and UnityEvent<T0>. Only the
-// listeners added from code are kept; they are not serialized, so a cloned object starts with none
-// (as Unity keeps only the inspector's persistent calls on Instantiate).
+// Stand-in for Unity's UnityEngine.Events: UnityAction, UnityEventBase, UnityEvent and UnityEvent<T0>.
+// The listeners added from code are not serialized, so a cloned object starts with none; the calls
+// wired in the inspector (persistent calls: a target and its method's name, set by the engine driver)
+// are, and a clone's call goes to the clone's target, as Unity keeps them on Instantiate. Persistent
+// calls run before the listeners.
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +13,37 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
-    public class UnityEvent
+    public abstract class UnityEventBase
+    {
+        [Serializable]
+        internal class PersistentCall
+        {
+            public Object target;
+            public string methodName;
+        }
+
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        // A call whose target is destroyed does not run.
+        protected void InvokePersistentCalls()
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                if (call.target)
+                {
+                    call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes).Invoke(call.target, null);
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
     {
         [NonSerialized] List<UnityAction> calls;
 
@@ -33,6 +65,7 @@ namespace UnityEngine.Events
         // Listeners added or removed by a listener take effect from the next Invoke.
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (UnityAction call in Calls.ToArray())
             {
                 call();
@@ -41,7 +74,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : UnityEventBase
     {
         [NonSerialized] List<UnityAction<T0>> calls;
 
@@ -62,6 +95,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistentCalls();
             foreach (UnityAction<T0> call in Calls.ToArray())
             {
                 call(arg0);
