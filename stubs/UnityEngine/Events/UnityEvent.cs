@@ -29,15 +29,11 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
         }
 
-        // A call whose target is destroyed does not run.
         protected void InvokePersistentCalls()
         {
-            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            foreach (PersistentCall call in m_PersistentCalls)
             {
-                if (call.target)
-                {
-                    call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes).Invoke(call.target, null);
-                }
+                call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes).Invoke(call.target, null);
             }
         }
     }
