@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using game;
 using Interactable;
 using UnityEngine;
@@ -66,6 +67,13 @@ namespace Tests
             SetField(queue, "Queue", orders.ToList());
         }
 
+        // The frames run on another thread until done or for at most that long: false also when a frame never ends.
+        static bool RunsUntil(Func<bool> done, float maxSeconds)
+        {
+            Task<bool> run = Task.Run(() => RunUntil(done, maxSeconds));
+            return run.Wait(10000) && run.Result;
+        }
+
         string State => GetField<object>(level.Place, "CurrentState").GetType().Name;
         int Money => GetField<int>(level.MoneyBar, "MoneyCount");
         int Hearts => GetField<int>(level.Controller, "BonusCount");
@@ -119,6 +127,18 @@ namespace Tests
             Assert.Equal(new Vector2(-8, -4), (Vector2)guest.transform.position);
             Assert.Equal(0, Money);
             Assert.Equal(0, level.Controller.InGameClientCount);
+        }
+
+        // Job 8 rule: a queue without guest looks, or with a look set without animators, asks for its guest
+        // and its frames go on
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AGuestWithoutLooksStopsNoFrame(bool isSetWithoutAnimators)
+        {
+            StartLevel(extra => SetField(level.Queue, "AnimationSets", isSetWithoutAnimators
+                ? new List<ClientAnimationSet> { new ClientAnimationSet() } : new List<ClientAnimationSet>()));
+            Assert.True(RunsUntil(() => level.Controller.AllClientCount == 1, 5));
         }
 
         // Job 8, OneClientQueue: one guest stays for all the queue's orders, each paid when served
@@ -330,6 +350,7 @@ namespace Tests
             Assert.Equal("song", Held);
             Assert.True(RunUntil(() => piano.UseCount == 1, 20));
             Assert.Same(looks[1], visitor.runtimeAnimatorController);
+            Assert.Single(visitor.GetComponents<SitClient>());
             Assert.NotEqual(new Vector2(6, -1), (Vector2)first.transform.position);
         }
 
@@ -373,18 +394,19 @@ namespace Tests
         }
 
         // Rule: CWaypoints.GetPath takes the shortest way (not the fewest points) where no edge goes straight;
-        // an unreachable point gives no way
+        // an unreachable point gives no way. People walk it, also after wandering: a portal point moves them
+        // straight on to the next point, and they walk on from there
         [Fact]
-        public void APathGoesTheShortestWayAroundADetour()
+        public void APathGoesTheShortestWayAroundADetourAndPeopleWalkIt()
         {
             GameObject ways = Root("Waypoints");
             Graph graph = ways.AddComponent<Graph>();
-            // a (0,0) to b (10,0): by c (3,1) and d (7,1), or by the far e (5,8); f stands alone
+            // a (0,0) to b (10,0): by c (3,1) and d (7,1), or by the far e (5,8); f stands alone; c is a portal
             float[] xy = { 0, 0, 10, 0, 3, 1, 7, 1, 5, 8, 50, 50 };
             int[] edges = { 0, 2, 2, 3, 3, 1, 0, 4, 4, 1 };
             for (int i = 0; i < xy.Length; i += 2)
             {
-                graph.points.Add(new GraphVertice { point = new Vector2(xy[i], xy[i + 1]) });
+                graph.points.Add(new GraphVertice { point = new Vector2(xy[i], xy[i + 1]), property = i == 4 ? "isPortal" : "" });
             }
             for (int i = 0; i < edges.Length; i += 2)
             {
@@ -397,6 +419,27 @@ namespace Tests
             List<Point> path = waypoints.GetPath(a, waypoints.GetNearPoint(new Vector3(10, 0)));
             Assert.Equal(new[] { new Vector2(0, 0), new Vector2(3, 1), new Vector2(7, 1), new Vector2(10, 0) }, path.Select(p => (Vector2)p.position));
             Assert.Empty(waypoints.GetPath(a, waypoints.GetNearPoint(new Vector3(50, 50))));
+
+            Walker walker = Root("Walker").AddComponent<Walker>();
+            Node("image", walker.transform);
+            walker.gameObject.SetActive(true);
+            Frame();
+            walker.Wander();
+            walker.MoveTo(path[3]);
+            float x = 0;
+            Assert.True(RunsUntil(() => (x = walker.transform.position.x) >= 7, 5));
+            Assert.True(x < 10);
+            Assert.True(RunsUntil(() => walker.isArrived, 5));
+            Assert.Equal(new Vector2(10, 0), (Vector2)walker.transform.position);
+            walker.MoveTo(path[3], new Vector2(1, 1), Vector3.zero);   // already there: no way to walk
+        }
+
+        class Walker : People
+        {
+            public void Wander()
+            {
+                RandomMove();
+            }
         }
     }
 }

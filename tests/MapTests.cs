@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using example;
 using game;
@@ -82,14 +83,15 @@ namespace Tests
             Assert.Equal("cartoon_1", game.SceneManager.Instance.next_scene);
         }
 
-        // Job 6: a level opens only when its activator has Star_0 >= 100 (standard and extra levels)
+        // Job 6: a level opens only when its activator has Star_0 >= 100 (standard and extra levels, to the last ones)
         [Fact]
         public void LevelLockedBehindUnfinishedActivator()
         {
             GameScenes.MenuScene menu = BootWithPlayer();
             Star(0, 1); Star(0, 2, 99); Star(0, 101, 99); Star(0, 10, 1);
             Transform extra = menu.Move.Find("ExtraLevels");
-            Button first = ExtraLevel(101, extra), second = ExtraLevel(102, extra);
+            Button first = ExtraLevel(101, extra), second = ExtraLevel(102, extra), last = ExtraLevel(118, extra);
+            ExtraLevel(66, menu.Levels[1].transform.parent);
             OpenMap(menu);
 
             Assert.True(menu.Levels[2].interactable && Shown(menu.Levels[2], 0));
@@ -99,6 +101,8 @@ namespace Tests
             EngineDriver.PointerEnter(menu.Levels[3].gameObject);
             Assert.True(menu.Bubble.activeSelf);
             Assert.Equal("Opens after level 2", menu.Bubble.GetComponentInChildren<Text>().text);
+            EngineDriver.PointerEnter(last.gameObject);
+            Assert.Equal("Opens after level 117", menu.Bubble.GetComponentInChildren<Text>().text);
             EngineDriver.PointerEnter(second.gameObject);
             Assert.Equal("Opens after level 101", menu.Bubble.GetComponentInChildren<Text>().text);
             EngineDriver.PointerExit(second.gameObject);
@@ -111,7 +115,7 @@ namespace Tests
             Assert.False(menu.Bubble.activeSelf);
         }
 
-        // An extra level's button, built as GameScenes builds the standard ones.
+        // A level button added to the map, built as GameScenes builds the standard ones.
         private static Button ExtraLevel(int number, Transform holder)
         {
             Button level = GameScenes.MakeButton("level_" + number, holder, null);
@@ -175,6 +179,8 @@ namespace Tests
         [Fact]
         public void AwardCompletesOnlyOnCrossingItsCount()
         {
+            string data = UseCopyOfGameData();   // a second award on the same count
+            File.WriteAllText(Path.Combine(data, "Resources", "Awards", "guests_1000.json"), "{ \"Key\": \"guests_1000\", \"Resource\": \"guests\", \"NeedCount\": 1000 }");
             BootWithPlayer();
             ProfileManager.SetProperty("guests", 298);
             Assert.Equal("", LevelResultsWithOneGuest());

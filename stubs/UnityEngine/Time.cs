@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Time: the clock the engine driver advances each frame.
 // Scaled time (deltaTime, time) stops while timeScale is 0; unscaled time goes on. FixedUpdate
-// runs once a frame here, so the fixed step is the frame's step.
+// runs once a frame here.
 namespace UnityEngine
 {
     public static class Time
@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public static float deltaTime { get { return scaledDelta; } }
         public static float unscaledDeltaTime { get { return frameDelta; } }
-        public static float fixedUnscaledDeltaTime { get { return frameDelta; } }
         public static float time { get { return (float)exactTime; } }
         public static float unscaledTime { get { return (float)exactUnscaledTime; } }
 

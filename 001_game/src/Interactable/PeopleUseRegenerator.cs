@@ -20,10 +20,13 @@ namespace Interactable
             ClientStartPoint = CWaypoints.Instance.GetNearPoint(children.GetChild(0).position);
             Point point = CWaypoints.Instance.GetNearPoint(children.GetChild(1).position);
 
-            Helper = transform.Find("Client").gameObject.AddComponent<SitClient>();
+            bool isFirst = Helper == null;
+            if (isFirst) {
+                Helper = transform.Find("Client").gameObject.AddComponent<SitClient>();
+            }
             Helper.Instantiate(point);
             yield return null;
-            if (!IsMove) {
+            if (!IsMove && isFirst) {
                 GetComponent<WorkerController>().OnWorkStart.AddListener(Helper.Next);
             }
 
@@ -40,7 +43,9 @@ namespace Interactable
                 while (ArrivedClient == null) {
                     yield return null;
                 }
-                _useCounter.AddUseCount(1);
+                while (!_useCounter.AddUseCount(1)) {
+                    yield return null;
+                }
                 while (_useCounter.UseCount > 0) {
                     yield return null;
                 }
@@ -60,7 +65,9 @@ namespace Interactable
                 
                 yield return new WaitForSeconds(DeltaTime);
                 Helper.Next();
-                _useCounter.AddUseCount(1);
+                while (!_useCounter.AddUseCount(1)) {
+                    yield return null;
+                }
                 while (_useCounter.UseCount > 0) {
                     yield return null;
                 }

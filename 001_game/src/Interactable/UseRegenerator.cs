@@ -24,7 +24,9 @@ namespace Interactable
             yield return null;
             for (int i = 0; i < count; i++) {
                 yield return new WaitForSeconds(DeltaTime);
-                _useCounter.AddUseCount(deltaSize);
+                while (!_useCounter.AddUseCount(deltaSize)) {
+                    yield return null;
+                }
                 while (_useCounter.UseCount > 0) {
                     yield return null;
                 }

@@ -105,10 +105,12 @@ namespace Interactable
             // 0. Check isotop and Left Resourse
             if (_useCounter && !_useCounter.IsReady())
             {
+                _processTimer?.PausePlayTimer();
                 yield break;
             }
             if (NeedResourse && LevelController.Instance.GetResourceCount(NeedResourse) <= 0)
             {
+                _processTimer?.PausePlayTimer();
                 yield break;
             }
 
@@ -120,6 +122,7 @@ namespace Interactable
                 {
                     if (!_output.Check())
                     {
+                        _processTimer?.PausePlayTimer();
                         yield break;
                     }
                     ImageAnimator.PlayOnce(WorkClip.length / PreWorkTime);
@@ -131,6 +134,7 @@ namespace Interactable
             //4. Check Output Completed and Use resourse
             if (!_output.Activate())
             {
+                _processTimer?.PausePlayTimer();
                 yield break;
             }
             LevelController.Instance.AddResource(NeedResourse, -1);

@@ -21,8 +21,8 @@ namespace game
 		public GameObject bubble;
 		private int[] lastLevels;
 
-        public int[] standartLevelActivators = new int[]{0,1,1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17,18,19,20,21,22,23,24,25,26,27,28,29,30,31,32,33,34,35,36,37,38,39,40,41,42,43,44};
-        public int[] extraLevelActivators = new int[]{0,101,101,102,103,104,105,106,107,108,109,110,111,112,113,114};
+        public int[] standartLevelActivators = new int[]{0,1,1,2,3,4,5,6,7,8,9,10,11,12,13,14,15,16,17,18,19,20,21,22,23,24,25,26,27,28,29,30,31,32,33,34,35,36,37,38,39,40,41,42,43,44,45,46,47,48,49,50,51,52,53,54,55,56,57,58,59,60,61,62,63,64,65};
+        public int[] extraLevelActivators = new int[]{0,101,101,102,103,104,105,106,107,108,109,110,111,112,113,114,115,116,117};
         public int[] collectionsLevelActivators = new int[]{0,1001,1001,1002,1003,1004,1005,1006,1007,1008,1009,1010,1011,1012,1013,1014};
 
         [SerializeField] private GameObject LeftButton, RightButton;

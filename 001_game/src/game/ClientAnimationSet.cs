@@ -12,7 +12,7 @@ namespace game
         public List<RuntimeAnimatorController> GetRandomAnimationControllers(int count)
         {
             List<RuntimeAnimatorController> res = new List<RuntimeAnimatorController>(count);
-            while (count >= CharacterAnimationControllers.Count)
+            while (CharacterAnimationControllers.Count > 0 && count >= CharacterAnimationControllers.Count)
             {
                 res.AddRange(CharacterAnimationControllers);
                 count -= CharacterAnimationControllers.Count;

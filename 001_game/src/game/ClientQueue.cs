@@ -163,7 +163,7 @@ namespace game
         private IEnumerator<ClientAnimationSet> GetAnimationSetsEnumerator()
         {
             var shufle = AnimationSets.OrderBy(a => Guid.NewGuid());
-            while (true)
+            while (AnimationSets.Count > 0)
                 foreach (var item in shufle)
                     yield return item;
         }

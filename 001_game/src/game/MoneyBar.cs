@@ -100,8 +100,8 @@ namespace game
         {
             float hw  = RTB0.sizeDelta.x;
 
-            float delta0 = RTB0.anchoredPosition.x - RTB1.anchoredPosition.x;
-            float delta1 = RTB1.anchoredPosition.x - RTB2.anchoredPosition.x;
+            float delta0 = RTB1.anchoredPosition.x - RTB0.anchoredPosition.x;
+            float delta1 = RTB2.anchoredPosition.x - RTB1.anchoredPosition.x;
 
             
             if (delta0 > hw * 1.5f)

@@ -114,6 +114,7 @@ namespace game
         private void StartCoroutineMove()
         {
             StopCoroutineMove();
+            isRandomMove = false;
             lastMove = StartCoroutine(Move());
         }
 
@@ -140,6 +141,8 @@ namespace game
                 if (activRoadProperty == "isPortal")
                 {
                     transform.position = target;
+                    activRoadProperty = "";
+                    target = GetNextTarget();
                 }
                 else
                 {
@@ -254,7 +257,7 @@ namespace game
             }
             target.z += target.y * CommonIncludes.PlaneAngle;
 
-            if (target != transform.position)
+            if (target != transform.position || isArrived)
             {
                 return target;
             }
@@ -311,6 +314,8 @@ namespace game
         public void MoveTo(Point to, Vector2 offset, Vector3 targetPosition)
         {
             MoveTo(to);
+            if (road.Count <= 0)
+                return;
 
             var normal = (Vector2)(targetPosition - road[road.Count - 1].position);
             normal.Normalize();

@@ -68,7 +68,7 @@ namespace game
 		{
 			LevelAwards.Clear();
 			foreach (var ach in Achievments)
-				LevelAwards.Add(ach.Resource, 0);
+				LevelAwards[ach.Resource] = 0;
 		}
 
 		public void AddResults()
@@ -189,7 +189,7 @@ namespace game
 			{
 				panel.anchoredPosition = Vector2.Lerp(maxVector, minVector, t / timePart);
 				yield return null;
-				t += Time.fixedUnscaledDeltaTime;
+				t += Time.unscaledDeltaTime;
 			}
 			panel.anchoredPosition = minVector;
 		}
