@@ -157,7 +157,7 @@ namespace game
 
             public override void CallWorker(ClientPlace clientPlace)
             {
-                Worker.AddTarget(clientPlace, HeroType == 0 ? clientPlace.HeroType : HeroType);
+                Worker.AddTarget(clientPlace, HeroType == WorkerType.CLICK ? clientPlace.HeroType : HeroType);
             }
 
             public override void WorkerArrived(ClientPlace clientPlace, Worker w)
@@ -201,7 +201,7 @@ namespace game
 
             public override void CallWorker(ClientPlace clientPlace)
             {
-                Worker.AddTarget(clientPlace, HeroType == 0 ? clientPlace.HeroType : HeroType);
+                Worker.AddTarget(clientPlace, HeroType == WorkerType.CLICK ? clientPlace.HeroType : HeroType);
             }
 
             public override void WorkerArrived(ClientPlace clientPlace, Worker w)
@@ -335,7 +335,7 @@ namespace game
 
             public override void CallWorker(ClientPlace clientPlace)
             {
-                Worker.AddTarget(clientPlace, HeroType == 0 ? clientPlace.PayoffHeroType : HeroType, false);
+                Worker.AddTarget(clientPlace, HeroType == WorkerType.CLICK ? clientPlace.PayoffHeroType : HeroType, false);
             }
 
             public override void WorkerArrived(ClientPlace clientPlace, Worker w)
