@@ -20,7 +20,7 @@ namespace game
             CheckExistResourses(CommonResourses);
             CheckExistResourses(EndResourses);
 
-            char endС = (char)(StartResourses.Length + CommonResourses.Length + EndResourses.Length + 48);
+            char endC = (char)(StartResourses.Length + CommonResourses.Length + EndResourses.Length + 48);
 
             List<Sprite[]> result = new List<Sprite[]>();
             StringBuilder nameBuilder = new StringBuilder();
@@ -46,7 +46,7 @@ namespace game
                     if (index >= StartResourses.Length + CommonResourses.Length)
                         c = (char)(index + 49);
 
-                    for (; c <= endС; c++)
+                    for (; c <= endC; c++)
                     {
                         nameBuilder.Clear();
                         nameBuilder.Append(sprite.name.Split('_')[0]);
