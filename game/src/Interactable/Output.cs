@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace Interactable
@@ -30,7 +31,7 @@ namespace Interactable
 
         public virtual bool Check() {
             if (DependedObjects.Length > 0 && DependedObjects[0] != null) {
-                return System.Linq.Enumerable.Any(DependedObjects, o => o.AddUseCount(-Count));
+                return DependedObjects.Any(o => o.AddUseCount(-Count));
             }
             if (_useCounter && _useCounter.UseCount <= 0) {
                 return false;
@@ -41,7 +42,7 @@ namespace Interactable
         public virtual bool Activate() {
          
             if (DependedObjects.Length > 0 && DependedObjects[0] != null) {
-                var AcceptedObjects = System.Linq.Enumerable.FirstOrDefault(DependedObjects, o => o.AddUseCount(-Count));
+                var AcceptedObjects = DependedObjects.FirstOrDefault(o => o.AddUseCount(-Count));
                 if (AcceptedObjects == null) {
                     return false;
                 }

@@ -67,9 +67,9 @@ namespace game
 
         public class AddAndWaitClient : State
         {
-            System.Collections.Generic.IEnumerator<ClientAnimationSet> clientAnimationSets;
+            IEnumerator<ClientAnimationSet> clientAnimationSets;
 
-            public AddAndWaitClient(System.Collections.Generic.IEnumerator<ClientAnimationSet> _ClientAnimationSets)
+            public AddAndWaitClient(IEnumerator<ClientAnimationSet> _ClientAnimationSets)
             {
                 clientAnimationSets = _ClientAnimationSets;
             }

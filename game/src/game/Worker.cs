@@ -158,7 +158,7 @@ namespace game
             {
                 return;
             }
-            Speed = RunSpeed; ;
+            Speed = RunSpeed;
             MoveTo(to);
         }
 
@@ -197,8 +197,8 @@ namespace game
                 animationDirection.y = Mathf.Sign(direction.z);
             }
 
-            StateMachine.SetFloat(floatDirectionX, (float)animationDirection.x);
-            StateMachine.SetFloat(floatDirectionY, (float)animationDirection.y);
+            StateMachine.SetFloat(floatDirectionX, animationDirection.x);
+            StateMachine.SetFloat(floatDirectionY, animationDirection.y);
         }
 
         public static void SetSpeed(float speed)
