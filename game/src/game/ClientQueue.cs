@@ -59,8 +59,7 @@ namespace game
 
             while (!LevelController.Instance.IsEndLevel && index > 0)
             {
-                ClientPlace place;
-                place = GetRandomFreeClientPlase();
+                ClientPlace place = GetRandomFreeClientPlase();
                 while (place == null)
                 {
                     yield return new WaitForSeconds(2);
@@ -116,7 +115,7 @@ namespace game
             {
                 if (!place.IsFree())
                     continue;
-                if ((float)UnityEngine.Random.value * FreeClientPlaceCount <= 1)
+                if (UnityEngine.Random.value * FreeClientPlaceCount <= 1)
                     return place;
                 FreeClientPlaceCount--;
             }

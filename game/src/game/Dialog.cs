@@ -124,11 +124,8 @@ namespace game
             isLeftActiv = !isLeftActiv;
             current_string += 1;
 
-            string key;
-            key = strings_key + current_string;
-            string _textPart = key;
-
-            _textPart = TextReplaceController.GetTextByKey(key);
+            string key = strings_key + current_string;
+            string _textPart = TextReplaceController.GetTextByKey(key);
 
             if (_textPart == key)
             {

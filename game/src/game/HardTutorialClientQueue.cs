@@ -143,19 +143,8 @@ namespace game
             int hardResourseCount = (int)orderType / 8 - 1;
             int simpleResourseCount = (int)orderType % 8 - 1;
 
-            int count;
-            if (hardResourseCount < 0)
-                count = 0;
-            else
-                count = 1;
-
-            int count1;
-            if (simpleResourseCount < 0)
-                count1 = 0;
-            else
-                count1 = 1;
-
-            count += count1;
+            int count = hardResourseCount < 0 ? 0 : 1;
+            count += simpleResourseCount < 0 ? 0 : 1;
 
 
             Sprite[] order = new Sprite[count];

@@ -11,8 +11,6 @@ namespace game
 
         public SpritePairs(Sprite _current, Sprite _aditional)
         {
-            Current = null;
-            Aditional = null;
             Current = _current;
             Aditional = _aditional;
         }
