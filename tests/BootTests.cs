@@ -9,7 +9,7 @@ namespace Tests
 {
     public class BootTests : GameTest
     {
-        // Job 1: boot from the GameController object: config, strings, the last player's profile,
+        // Boot from the GameController object: config, strings, the last player's profile,
         // and the managers it carries kept across scene loads
         [Fact]
         public void Boot_LoadsConfigStringsProfileAndKeepsManagers()
@@ -34,7 +34,7 @@ namespace Tests
                 && menu.Boot.GetComponent<CSoundManager>() && menu.Boot.GetComponent<AwardController>());
         }
 
-        // Job 1, texts: a key without a text stands for itself; a parameter fills {0}
+        // Texts: a key without a text stands for itself; a parameter fills {0}
         [Fact]
         public void Texts_MissingKeyIsItselfAndParameterFillsIn()
         {
@@ -44,7 +44,7 @@ namespace Tests
             Assert.Equal("Bonus level 3", TextReplaceController.GetLevelName(103));
         }
 
-        // Job 4: the profile's volumes; menu music, then the setting's music in a level; sounds after their delay
+        // The profile's volumes; menu music, then the setting's music in a level; sounds after their delay
         [Fact]
         public void Sounds_PlayAtTheProfilesVolumes()
         {
@@ -87,7 +87,7 @@ namespace Tests
             AssertPlays(music, "setting_2", 0.3f);
         }
 
-        // Job 5: a child panel takes its parent's buttons, Close or Esc gives them back; Play turns to the map;
+        // A child panel takes its parent's buttons, Close or Esc gives them back; Play turns to the map;
         // back from a level (CurrentMenuNumber > 0) the main menu opens on the map
         [Fact]
         public void MainMenu_PanelsAndMap()
@@ -123,7 +123,7 @@ namespace Tests
             Assert.False(animator.GetBool("IsMenu"));
         }
 
-        // Job 5, builds: CE-only objects shown and the standard edition's hidden in the collector's edition,
+        // Builds: CE-only objects shown and the standard edition's hidden in the collector's edition,
         // the reverse in a standard edition; the logo from StreamingAssets/Logos/logo.png, the scene's own without it
         [Fact]
         public void Builds_EditionObjectsAndLogo()
@@ -147,7 +147,7 @@ namespace Tests
             Assert.Equal(new Vector2(320, 120), menu.Logo.rectTransform.sizeDelta);
         }
 
-        // Job 7: a non-immediate move goes through LoadingScene, which fills its bar and then lets the level in
+        // A non-immediate move goes through LoadingScene, which fills its bar and then lets the level in
         [Fact]
         public void SceneLoading_GoesThroughLoadingScene()
         {
@@ -165,7 +165,7 @@ namespace Tests
             Assert.True(loading.Bar.transform.GetChild(0).gameObject.activeSelf);
         }
 
-        // Job 7, names: a level's number from its scene name; "MapScene" is the main menu on the map of that
+        // Names: a level's number from its scene name; "MapScene" is the main menu on the map of that
         // level's setting; "MainMenuScene" the main menu itself; a game started in a level takes its number
         [Fact]
         public void SceneNames_LevelNumberAndMapScene()

@@ -77,7 +77,7 @@ namespace Tests
             return images[2].enabled && !images[0].enabled && !images[1].enabled;
         }
 
-        // Job 16: memory mini-game
+        // Memory mini-game
         [Fact]
         public void MemoryPairsDropAndResultsSaveTheTimeBarsStars()
         {
@@ -104,7 +104,7 @@ namespace Tests
             Assert.False(stars.GetChild(2).Find("GoldStar").gameObject.activeSelf);
         }
 
-        // Job 16: two cards of different pairs turn back and can be chosen again
+        // Two cards of different pairs turn back and can be chosen again
         [Fact]
         public void MismatchedCardsCloseAgain()
         {
@@ -122,7 +122,7 @@ namespace Tests
             Assert.False(ShowsBack(a));
         }
 
-        // Job 17: cartoons
+        // Cartoons
         [Fact]
         public void CartoonsShowTheirTextsInTurnThenTheStoredScene()
         {
@@ -181,7 +181,7 @@ namespace Tests
             return Path.Combine(GameController.AudioSavePath, Application.productName + " " + file + ".mp3");
         }
 
-        // Job 18: music list
+        // Music list
         [Fact]
         public void MusicListPlaysTracksInTurnAndSavesOne()
         {
@@ -208,7 +208,7 @@ namespace Tests
             Assert.False(list.SaveText.enabled);
         }
 
-        // Job 18: a track already saved is not copied again; a track without its file copies nothing
+        // A track already saved is not copied again; a track without its file copies nothing
         [Fact]
         public void SavedTrackIsNotCopiedAgain()
         {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 11-14 and 20 in example/Game's level, played as a player would.
+    // The level's end, dialog, tutorial, shop and hats in example/Game's level, played as a player would.
     public class LevelEndTests : GameTest
     {
         // Boots with a new player (setUp may give it a past) and loads example/Game's level as level `number`:
@@ -41,7 +41,7 @@ namespace Tests
             return saved.GetProperty(key + saved.Difficulty);
         }
 
-        // Job 11: level end and results
+        // Level end and results
         [Fact]
         public void LevelEndsWhenTheLastGuestHasPaidAndShowsTheResults()
         {
@@ -86,7 +86,7 @@ namespace Tests
             Assert.Equal(5, Saved("guests"));
         }
 
-        // Job 11 rules: the MoneyBar's star thresholds; only stars better than the saved ones are saved.
+        // The MoneyBar's star thresholds; only stars better than the saved ones are saved.
         [Fact]
         public void StarsFollowTheThresholdsAndOnlyBetterOnesAreSaved()
         {
@@ -106,7 +106,7 @@ namespace Tests
             Assert.Equal(new[] { 100, 100, 80, 100 }, Enumerable.Range(0, 4).Select(i => Saved("Star_" + i + "_Lvl_1")));
         }
 
-        // Job 12: level start dialog
+        // Level start dialog
         [Fact]
         public void StartDialogShowsItsLinesInTurnWhileTimeIsPaused()
         {
@@ -174,7 +174,7 @@ namespace Tests
             return Array.FindIndex(hints, h => h.gameObject.activeInHierarchy);
         }
 
-        // Job 13: tutorial
+        // Tutorial
         [Fact]
         public void TutorialStepsShowTheHintChainAndEndTheLevelWithItsGuest()
         {
@@ -200,7 +200,7 @@ namespace Tests
             Assert.True(EngineDriver.GetField<float>(level.Controller, "PlayTime") < 30);
         }
 
-        // Job 13 rule: with the hints switched off no hint shows and the tutorial's objects go.
+        // With the hints switched off no hint shows and the tutorial's objects go.
         [Fact]
         public void WithHintsOffNoHintShowsAndTutorialObjectsGo()
         {
@@ -212,7 +212,7 @@ namespace Tests
             Assert.True(Wants(level, level.Coffee));
         }
 
-        // Job 14: shop upgrades
+        // Shop upgrades
         [Fact]
         public void UpgradeIsBoughtOnlyWithEnoughUpgradeMoney()
         {
@@ -248,7 +248,7 @@ namespace Tests
             Assert.Equal(1, Saved("UpgradsOnSetting_0"));
         }
 
-        // Job 20: workers' hats
+        // Workers' hats
         [Fact]
         public void WorkersWearTheSettingsHatAfterLevelFive()
         {

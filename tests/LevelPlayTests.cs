@@ -12,7 +12,7 @@ using static UnityEngine.EngineDriver;
 
 namespace Tests
 {
-    // Jobs 8-10 in example/Game's level_1 (a table, a waiter, a coffee machine, three inventory slots),
+    // Serving, producing and crafting in example/Game's level_1 (a table, a waiter, a coffee machine, three inventory slots),
     // plus the objects a test adds, built as a scene holds them.
     public class LevelPlayTests : GameTest
     {
@@ -92,7 +92,7 @@ namespace Tests
             Assert.False(level.OrderBubble.activeSelf);
         }
 
-        // Job 8: serving clients
+        // Serving clients
         [Fact]
         public void AGuestIsServedAndPays()
         {
@@ -115,7 +115,7 @@ namespace Tests
             Assert.Equal(0, level.Controller.InGameClientCount);
         }
 
-        // Job 8 rule: a guest left waiting until the hearts run out leaves unpaid
+        // A guest left waiting until the hearts run out leaves unpaid
         [Fact]
         public void AGuestLeftWaitingLeavesUnpaid()
         {
@@ -129,7 +129,7 @@ namespace Tests
             Assert.Equal(0, level.Controller.InGameClientCount);
         }
 
-        // Job 8 rule: a queue without guest looks, or with a look set without animators, asks for its guest
+        // A queue without guest looks, or with a look set without animators, asks for its guest
         // and its frames go on
         [Theory]
         [InlineData(false)]
@@ -141,7 +141,7 @@ namespace Tests
             Assert.True(RunsUntil(() => level.Controller.AllClientCount == 1, 5));
         }
 
-        // Job 8, OneClientQueue: one guest stays for all the queue's orders, each paid when served
+        // OneClientQueue: one guest stays for all the queue's orders, each paid when served
         [Fact]
         public void OneGuestOrdersTwiceAndPaysEachWithoutAClick()
         {
@@ -154,7 +154,7 @@ namespace Tests
             Assert.Equal(1, level.Controller.AllClientCount);
         }
 
-        // Job 8, PhotoClientQueue: after eating the guest wants a photo: the BROTHER takes it, a golden heart
+        // PhotoClientQueue: after eating the guest wants a photo: the BROTHER takes it, a golden heart
         [Fact]
         public void APhotoGuestIsPhotographedByTheBrother()
         {
@@ -179,7 +179,7 @@ namespace Tests
             Assert.Equal(1, Hearts);   // none for the payment
         }
 
-        // Job 8, DeliveryBoxQueue: a box orders; no guest, its hearts do not drain, no money, a golden heart
+        // DeliveryBoxQueue: a box orders; no guest, its hearts do not drain, no money, a golden heart
         [Fact]
         public void ADeliveryBoxWaitsWithoutAGuest()
         {
@@ -193,7 +193,7 @@ namespace Tests
             Assert.Equal(0, level.Controller.AllClientCount);
         }
 
-        // Job 9: producing: the waiter's beans fly into the machine (idle till filled), the hero's click on it
+        // Producing: the waiter's beans fly into the machine (idle till filled), the hero's click on it
         // makes coffee into the inventory, a flower's click gives a golden heart
         [Fact]
         public void ClicksProduceIntoTheInventoryOrTheDependentObject()
@@ -219,7 +219,7 @@ namespace Tests
             Assert.Equal(1, Hearts);
         }
 
-        // Job 9 rule: a timer warms up, holds steady (only then a click works) and, left alone, burns: the use
+        // A timer warms up, holds steady (only then a click works) and, left alone, burns: the use
         // goes to the overflow object (its lid shows it); the regenerator refills the emptied stove
         [Fact]
         public void ATimerLeftAloneBurnsToItsOverflow()
@@ -258,7 +258,7 @@ namespace Tests
             Assert.False(bar.activeSelf);
         }
 
-        // Job 9 rule: flag crafting: the counts the ingredients bring add up to a craft's sprite; a craft
+        // Flag crafting: the counts the ingredients bring add up to a craft's sprite; a craft
         // needing an ingredient nobody makes does not exist; the board gives the finished craft
         [Fact]
         public void FlagCraftingMapsCountsToCraftSprites()
@@ -294,7 +294,7 @@ namespace Tests
             Assert.False(level.Controller.IsExistResourse(hamSandwich));
         }
 
-        // Job 9 rule: isotopes: while one fryer holds potatoes the other refuses them and cannot be clicked
+        // Isotopes: while one fryer holds potatoes the other refuses them and cannot be clicked
         [Fact]
         public void IsotopesLockEachOther()
         {
@@ -321,7 +321,7 @@ namespace Tests
             Assert.True(b.GetComponent<Collider2D>().enabled);
         }
 
-        // Job 9 rule: a regenerator with visiting clients: a client walks to its spot and stays while the use
+        // A regenerator with visiting clients: a client walks to its spot and stays while the use
         // count refills; used, the client leaves and the next one (the next look) comes for the next refill
         [Fact]
         public void ClientsVisitARegeneratorInTurn()
@@ -354,7 +354,7 @@ namespace Tests
             Assert.NotEqual(new Vector2(6, -1), (Vector2)first.transform.position);
         }
 
-        // Job 10: inventory crafting: items take free slots; coffee needs a held cup and turns it into a latte;
+        // Inventory crafting: items take free slots; coffee needs a held cup and turns it into a latte;
         // a full inventory refuses; a removable item is dropped by its slot's click. And AddResource's
         // counts: 0 asks without taking, -1 gives an item back
         [Fact]

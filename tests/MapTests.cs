@@ -39,7 +39,7 @@ namespace Tests
             return level.transform.GetChild(child).gameObject.activeSelf;
         }
 
-        // Job 6: level map
+        // Level map
         [Fact]
         public void MapShowsProgressPagesAndPlaysTheChosenLevel()
         {
@@ -83,7 +83,7 @@ namespace Tests
             Assert.Equal("cartoon_1", game.SceneManager.Instance.next_scene);
         }
 
-        // Job 6: a level opens only when its activator has Star_0 >= 100 (standard and extra levels, to the last ones)
+        // A level opens only when its activator has Star_0 >= 100 (standard and extra levels, to the last ones)
         [Fact]
         public void LevelLockedBehindUnfinishedActivator()
         {
@@ -129,7 +129,7 @@ namespace Tests
             return level;
         }
 
-        // Job 15: achievements
+        // Achievements
         [Fact]
         public void CompletedAwardSlidesInAndTheListShowsEachAward()
         {
@@ -175,7 +175,7 @@ namespace Tests
             return awards.Single(a => a.transform.Find("text").GetComponent<Text>().text == text);
         }
 
-        // Job 15: level results add to an award's count; the panel slides in only when the count is crossed
+        // Level results add to an award's count; the panel slides in only when the count is crossed
         [Fact]
         public void AwardCompletesOnlyOnCrossingItsCount()
         {
@@ -201,7 +201,7 @@ namespace Tests
             return GameScenes.Menu.AchievementPopup.transform.GetChild(3).GetComponent<Text>().text;
         }
 
-        // Jobs 6, 17: a level played after its cartoon and left through its results; the map's cartoon
+        // A level played after its cartoon and left through its results; the map's cartoon
         // button then plays that cartoon and goes back to the map, not into the level
         [Fact]
         public void CartoonFromTheMapReturnsToTheMapAfterItsLevel()
@@ -238,7 +238,7 @@ namespace Tests
             }
         }
 
-        // Job 19: in-game menu
+        // In-game menu
         [Fact]
         public void InGameMenuStopsTimeRestartsAndGoesToTheMap()
         {

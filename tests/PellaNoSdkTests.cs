@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 21: the PellaNo SDK through PellaNoSdk, down to its native layer.
+    // The PellaNo SDK through PellaNoSdk, down to its native layer.
     public class PellaNoSdkTests
     {
         // The lines logged to the listener, each checked against the level.

@@ -8,7 +8,7 @@ namespace Tests
 {
     public class ProfileTests : GameTest
     {
-        // Job 2: player profiles on the main menu's player panel
+        // Player profiles on the main menu's player panel
         [Fact]
         public void PlayersAreCreatedSelectedAndDeleted()
         {
@@ -60,7 +60,7 @@ namespace Tests
             Assert.Equal("Alice", ProfileManager.GetCurrentProfileName());
         }
 
-        // Job 2: a profile file changed on disk is reported at the next start and removed
+        // A profile file changed on disk is reported at the next start and removed
         [Fact]
         public void ChangedProfileIsReportedAtNextStartAndRemoved()
         {
@@ -80,7 +80,7 @@ namespace Tests
             Assert.Equal("Welcome, Alice!", menu.Welcome.text);
         }
 
-        // Job 3: difficulty toggles; the MoneyBar's stars and the level properties follow the difficulty
+        // Difficulty toggles; the MoneyBar's stars and the level properties follow the difficulty
         [Fact]
         public void DifficultyIsSavedAndMovesTheStars()
         {
@@ -110,7 +110,7 @@ namespace Tests
             Assert.Equal(new float[] { 50, 110, 170 }, StarLevelsOfLevel());
         }
 
-        // Jobs 2 and 3 rest on it: each saved file is checked by its hash when read.
+        // Profiles and difficulty rest on it: each saved file is checked by its hash when read.
         [Fact]
         public void SavedFilesAreCheckedByTheirHash()
         {
